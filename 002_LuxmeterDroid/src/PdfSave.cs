@@ -1,0 +1,37 @@
+using Android.OS;
+using System;
+using System.IO;
+using Xamarin.Forms;
+using PdfSharpCore.Pdf;
+using Luxmeter.Droid;
+
+namespace Luxmeter.Droid
+{
+    public class PdfSave : IPdfSave
+    {
+        /// <summary>
+        /// This is async void, so callers cannot await the open step or catch its exceptions.
+        /// </summary>
+        public async void Save(PdfDocument doc, string fileName)
+        {
+            string dir1 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
+            string pdfFilePath = Path.Combine(dir1, "sig.pdf");
+
+            // FileMode.Create overwrites any existing file at fileName. The document is saved and
+            // closed before the stream is disposed.
+            using (var stream = new FileStream(fileName, mode: FileMode.Create, access: FileAccess.Write))
+            {
+                doc.Save(stream);
+                doc.Close();
+            }
+
+            App.Current.MainPage.DisplayAlert("Success", "Your PDF generated and saved @ " + pdfFilePath, "OK");
+
+            // fileName must parse as an absolute Uri, or the Uri constructor throws.
+            if (await Xamarin.Essentials.Launcher.CanOpenAsync(new Uri(fileName)))
+            {
+                await Xamarin.Essentials.Launcher.OpenAsync(new Uri(fileName));
+            }
+        }
+    }
+}
