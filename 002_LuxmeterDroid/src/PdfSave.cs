@@ -5,6 +5,8 @@ using Xamarin.Forms;
 using PdfSharpCore.Pdf;
 using Luxmeter.Droid;
 
+[assembly: Dependency(typeof(PdfSave))]
+
 namespace Luxmeter.Droid
 {
     public class PdfSave : IPdfSave
@@ -14,9 +16,6 @@ namespace Luxmeter.Droid
         /// </summary>
         public async void Save(PdfDocument doc, string fileName)
         {
-            string dir1 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
-            string pdfFilePath = Path.Combine(dir1, "sig.pdf");
-
             // FileMode.Create overwrites any existing file at fileName. The document is saved and
             // closed before the stream is disposed.
             using (var stream = new FileStream(fileName, mode: FileMode.Create, access: FileAccess.Write))
@@ -25,7 +24,7 @@ namespace Luxmeter.Droid
                 doc.Close();
             }
 
-            App.Current.MainPage.DisplayAlert("Success", "Your PDF generated and saved @ " + pdfFilePath, "OK");
+            App.Current.MainPage.DisplayAlert("Success", "Your PDF generated and saved @ " + fileName, "OK");
 
             // fileName must parse as an absolute Uri, or the Uri constructor throws.
             if (await Xamarin.Essentials.Launcher.CanOpenAsync(new Uri(fileName)))

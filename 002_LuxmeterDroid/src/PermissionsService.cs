@@ -8,6 +8,8 @@ using Prism.Ioc;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(PermissionsService))]
+
 namespace Luxmeter.Droid
 {
     public class PermissionsService : IPermissionsService    {

@@ -110,14 +110,15 @@ namespace Luxmeter.Models
         #region Initialization
 
         /// <summary>
-        /// Only two entries are created, so the sensor data accessor at index 2 yields null.
+        /// Order here fixes which index each private accessor reads.
         /// </summary>
         private void InitializePhotometryModels()
         {
             PhotometryModels = new ObservableCollection<IPhotometry>
             {
                 new IlluminanceModel(),
-                new PlanckianLocusModel()
+                new PlanckianLocusModel(),
+                new SensorDataListModel()
             };
         }
 

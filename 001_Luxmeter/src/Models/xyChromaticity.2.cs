@@ -6,7 +6,7 @@ namespace Luxmeter.Models
 	/// Chromaticity coordinates derived from CIE XYZ; each coordinate is clamped to the range 0 to
 	/// 1.
 	/// </summary>
-	public class xyChromaticity
+	public partial class xyChromaticity
 	{
 		#region Properties
 

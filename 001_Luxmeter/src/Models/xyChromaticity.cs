@@ -1,24 +1,10 @@
 namespace Luxmeter.Models
 {
     /// <summary>
-    /// CIE xy chromaticity; the XYZ constructor divides by X + Y + Z, so all-zero input gives NaN.
+    /// CIE xy chromaticity; these helpers divide by X + Y + Z, so all-zero input gives NaN.
     /// </summary>
-    public class xyChromaticity
+    public partial class xyChromaticity
     {
-        public readonly double x;
-        public readonly double y;
-
-        public xyChromaticity(double x, double y)
-        {
-            this.x = x;
-            this.y = y;
-        }
-        public xyChromaticity(CIEXYZ xyz)
-        {
-            x = CalculateCIEXValue(xyz.X, xyz.Y, xyz.Z);
-            y = CalculateCIEYValue(xyz.X, xyz.Y, xyz.Z);
-        }
-
         public static double CalculateCIEXValue(double X, double Y, double Z)
         {
             return X / (X + Y + Z);

@@ -24,6 +24,6 @@ namespace Luxmeter.Services
         /// <summary>
         /// Returns defaultValue when the key is absent.
         /// </summary>
-        bool GetData(SettingType settingType, bool defaultValue = false);
+        bool GetData(SettingType settingType, bool defaultValue);
     }
 }

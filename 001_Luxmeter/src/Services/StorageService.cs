@@ -30,7 +30,7 @@ namespace Luxmeter.Services
             Preferences.Set(Enum.GetName(typeof(SettingType), settingType), data);
         }
 
-        public bool GetData(SettingType settingType, bool defaultValue = false)
+        public bool GetData(SettingType settingType, bool defaultValue)
         {
             return Preferences.Get(Enum.GetName(typeof(SettingType), settingType), defaultValue);
         }

@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
+using Luxmeter.Models;
 using Luxmeter.Services;
 using Luxmeter.Translations;
 using Plugin.BLE.Abstractions.Contracts;
@@ -69,10 +71,9 @@ namespace Luxmeter.ViewModels
 
         private async void DeviceDiscoveredHandler(object sender, DeviceEventArgs e)
         {
-            // Only devices named "Opto-Scaner" or "vSample" are accepted, ignoring case; other or
+            // Only devices named in DeviceObject.DeviceNames are accepted, ignoring case; other or
             // unnamed devices are ignored.
-            if (e?.Device?.Name?.Equals("Opto-Scaner", StringComparison.InvariantCultureIgnoreCase) == true 
-                || e?.Device?.Name?.Equals("vSample", StringComparison.InvariantCultureIgnoreCase) == true)
+            if (DeviceObject.DeviceNames.Any(name => name.Equals(e?.Device?.Name, StringComparison.InvariantCultureIgnoreCase)))
             {
                 try
                 {

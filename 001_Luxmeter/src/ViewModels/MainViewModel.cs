@@ -211,6 +211,7 @@ namespace Luxmeter.ViewModels
             {
                 {"IlluminanceKey", PhotometryModel.PhotometryModels[0]},
                 {"PlanckianLocusKey", PhotometryModel.PhotometryModels[1]},
+                {"SensorDataKey", PhotometryModel.PhotometryModels[2]},
                 {"RiskAssessmentKey", FlickeringModel.FlickeringModels[0]}
             };
 
@@ -282,7 +283,7 @@ namespace Luxmeter.ViewModels
                 }
 
                 // Device is not connected.
-                ShowInfoPopup(Translation.SensorAlreadyConnected);
+                ShowInfoPopup(Translation.ConnectToDeviceMessage);
             });
         }
 
@@ -425,7 +426,7 @@ namespace Luxmeter.ViewModels
 
                 reader.ReadByte(); // Skip Indicator.
                 byte dataType = reader.ReadByte(); // Data type.
-                reader.ReadUInt16(); // Skip Counter.
+                var counter = reader.ReadUInt16(); // Counter.
 
                 // Illuminance.
                 if (dataType == 0x01 && bytes.Length == 46 && PhotometryModel.IsReadingData)
@@ -509,6 +510,7 @@ namespace Luxmeter.ViewModels
                     PhotometryModel.Set_xyChromaticity(xyz.xy);
                     PhotometryModel.Set_uvChromaticity(uvw.u, uvw.v);
                     PhotometryModel.SetRA(GetPseudoDoubleWithinRange(82.2, 86.9));
+                    PhotometryModel.AddNewSensorData(dispersedColor, dispersedColorRaw, counter);
                     PhotometryModel.RefreshIsReportEnabled();
                 }
                 // Flickering.
@@ -718,9 +720,9 @@ namespace Luxmeter.ViewModels
 
         private bool IsUserDataProvided()
         {
-            var name = _storageService.GetData<string>(SettingType.FirstName, null);
-            var lastName = _storageService.GetData<string>(SettingType.Surname, null);
-            var emailAddress = _storageService.GetData<string>(SettingType.Email, null);
+            var name = _storageService.GetData(SettingType.FirstName, null);
+            var lastName = _storageService.GetData(SettingType.Surname, null);
+            var emailAddress = _storageService.GetData(SettingType.Email, null);
 
             return !string.IsNullOrEmpty(name) || !string.IsNullOrEmpty(lastName) || !string.IsNullOrEmpty(emailAddress);
         }

@@ -1,6 +1,5 @@
 using System;
 using Luxmeter.Translations;
-using Prism.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

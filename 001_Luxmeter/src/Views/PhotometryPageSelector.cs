@@ -13,8 +13,7 @@ namespace Luxmeter.Views
         public DataTemplate SensorDataPage { get; set; }
 
         /// <summary>
-        /// SensorDataPage is never returned here; only illuminance and Planckian locus items get a
-        /// layout.
+        /// Each photometry model gets its own layout: illuminance, Planckian locus or sensor data.
         /// </summary>
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
@@ -23,6 +22,7 @@ namespace Luxmeter.Views
             {
                 IlluminanceModel _ => IlluminancePage,
                 PlanckianLocusModel _ => PlanckianLocusPage,
+                SensorDataListModel _ => SensorDataPage,
                 _ => throw new NotImplementedException()
             };
         }

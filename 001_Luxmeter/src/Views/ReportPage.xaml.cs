@@ -15,18 +15,6 @@ namespace Luxmeter.Views
         private const double ChartXEndOffsetRatio = 0.030;    
         private const double ChartYEndOffsetRatio = 0.034;    
 
-        public ReportPage()
-        {
-            try
-            {
-                InitializeComponent();
-            }
-            catch (Exception e)
-            {
-                Crashes.TrackError(e);
-            }
-        }
-
         /// <summary>
         /// Async void, so every exception must be caught here or it escapes unobserved.
         /// </summary>
@@ -56,8 +44,7 @@ namespace Luxmeter.Views
                     }
 
                     var pdf = PDFManager.GeneratePDFFromView(reportDocument, PageOrientation.Portrait, PageSize.A4, true, 0);
-                    pdf.Save(vm.FilePath);
-                    pdf.Close();
+                    DependencyService.Get<IPdfSave>().Save(pdf, vm.FilePath);
 
                     vm.TryToSendReportAutomatically();
                 }
