@@ -46,7 +46,7 @@ namespace Phone
                 return created;
             }, TimeSpan.FromMinutes(2));
             var phone = s_current = new Phone(looper, activity);
-            phone.Settle(0.5);
+            phone.Settle(1);
             return phone;
         }
 
@@ -60,7 +60,7 @@ namespace Phone
         public void Wait(double seconds)
         {
             CheckCurrent();
-            Settle(Math.Max(0, seconds) + 0.5);
+            Settle(Math.Max(0, seconds) + 1);
         }
 
         /// <summary>The number of the numbered element whose shown text contains text (its own line first, then what it holds).</summary>
@@ -122,7 +122,7 @@ namespace Phone
         private void Do(Action action)
         {
             Run<object>(() => { action(); return null; });
-            Settle(0.5);
+            Settle(1);
         }
 
         private void CheckCurrent()
