@@ -38,6 +38,8 @@ namespace Phone
         public static Phone Launch()
         {
             var type = FindLauncher();
+            // The phone's shared storage has a Documents folder, where the app writes its reports.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify));
             var looper = Looper.StartMainLooper();
             var activity = looper.Send(() =>
             {
