@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Luxmeter.Models;
+using Luxmeter.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Shapes;
+using Xunit;
+
+namespace Luxmeter.Tests
+{
+    public class FlickerTests : PhoneTest
+    {
+        /// <summary>A light of 1000 at its brightest and 100 at its dimmest, repeating every 120 samples.</summary>
+        private static ushort Sine(int i) => Sine(i, 120);
+
+        private static ushort Sine(int i, int period) => (ushort)Math.Round(550 + 450 * Math.Sin(2 * Math.PI * i / period));
+
+        /// <summary>One measuring cycle: the flicker packets with these iterations, in this order.</summary>
+        private static string[] Cycle(Func<int, ushort> sample, params int[] iterations) =>
+            (iterations.Length == 0 ? Enumerable.Range(1, 10) : iterations).Select(i => Packet.Flicker(i, sample)).ToArray();
+
+        /// <summary>Connects on the photometry tab, then opens Flicker; its button already reads Hold, and tapping it starts the meter.</summary>
+        private void MeasureOnFlickerTab(double seconds)
+        {
+            Connect();
+            Tap("Flicker");
+            Tap("Hold");
+            Phone.Wait(seconds);
+        }
+
+        /// <summary>The value the screen shows above a caption (the risk and raw data panels).</summary>
+        private string Value(string caption)
+        {
+            var lines = Screen.Split('\n').Select(l => l.Trim()).ToList();
+            int at = lines.IndexOf(caption);
+            Assert.True(at > 0, $"No \"{caption}\" on the screen:\n{Screen}");
+            return lines[at - 1];
+        }
+
+        private RiskAssessmentModel Risk => (RiskAssessmentModel)Main.FlickeringModel.FlickeringModels[0];
+
+        /// <summary>The risk chart's pin, found in the page tree as the carousel made it.</summary>
+        private Ellipse Pin => Tree(Application.Current.MainPage).OfType<RiskAssessmentPage>().Single().FindByName<Ellipse>("pin");
+
+        private static IEnumerable<Element> Tree(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Tree));
+
+        [Fact]
+        public void FlickerTabMeasuresAPeriodicLight()
+        {
+            Meter(Cycle(Sine));
+            Launch();
+            MeasureOnFlickerTab(1);
+
+            // Eight peaks survive the app's smoothing of 960 samples: (8 - 1) / 0.02 = 350 Hz.
+            Assert.Equal("350 Hz", Value("Frequency"));
+            // Every segment between two peaks spans a whole period: (1000 - 100) / (1000 + 100).
+            Assert.Equal("81.8 %", Value("Modulation depth"));
+            // Area above the mean over the whole area, 450 / (pi * 550) for a sine, on random segments.
+            var flickerIndex = double.Parse(Value("Flicker index").Replace(" %", ""), CultureInfo.InvariantCulture);
+            Assert.InRange(flickerIndex, 0.25, 0.27);
+            Assert.True(Pin.IsVisible);
+            Assert.True(Main.FlickeringModel.IsReportEnabled);
+
+            Tap("Raw data");
+            Assert.Equal("1000", Value("Maximum"));
+            Assert.Equal("100", Value("Minimum"));
+            Assert.Equal("550", Value("Average"));
+        }
+
+        [Fact]
+        public void AnIterationOutOfOrderDiscardsItsCycleUntilTheNextOneStarts()
+        {
+            // The first cycle, of a faster light, has iterations 4 and 5 swapped; the next cycle is in order.
+            Meter(Cycle(i => Sine(i, 60), 1, 2, 3, 5, 4, 6, 7, 8, 9, 10).Concat(Cycle(Sine)).ToArray());
+            Launch();
+            var frequencies = new ConcurrentQueue<double?>();
+            Risk.PropertyChanged += (_, e) =>
+            {
+                if (e.PropertyName == nameof(RiskAssessmentModel.Frequency)) frequencies.Enqueue(Risk.Frequency);
+            };
+            MeasureOnFlickerTab(2);
+
+            Assert.Equal(new double?[] { 350 }, frequencies.ToArray());
+            Assert.Equal("350 Hz", Value("Frequency"));
+            Assert.True(Main.FlickeringModel.IsReportEnabled);
+        }
+
+        [Fact]
+        public void ASteadyLightGivesNoModulationDepthFlickerIndexOrReport()
+        {
+            Meter(Cycle(_ => 500));
+            Launch();
+            MeasureOnFlickerTab(1);
+
+            // No peak at all: the frequency falls back to two peaks, (2 - 1) / 0.02 = 50 Hz, but the
+            // segments between peaks cannot be measured (the error goes to App Center).
+            Assert.Equal("50 Hz", Value("Frequency"));
+            Assert.Equal("-- %", Value("Modulation depth"));
+            Assert.Equal("-- %", Value("Flicker index"));
+            Assert.False(Pin.IsVisible);
+            Assert.False(Main.FlickeringModel.IsReportEnabled);
+
+            Tap("Raw data");
+            Assert.Equal("500", Value("Maximum"));
+            Assert.Equal("500", Value("Average"));
+        }
+    }
+}
