@@ -89,13 +89,16 @@ namespace Luxmeter.Tests
             Environment.SetEnvironmentVariable("LUXMETER_BLE_DEVICE", path);
         }
 
+        /// <summary>The app's icons as the screen shows them, by code point.</summary>
         protected static class Icon
         {
-            public const string Back = "U+E900";
-            public const string Bluetooth = "U+E901";
-            public const string Check = "U+E903";
-            public const string Settings = "U+E904";
-            public const string Close = "U+E905";
+            public static readonly string Back = Shown(IconFont.ArrowLeft);
+            public static readonly string Bluetooth = Shown(IconFont.Bluetooth);
+            public static readonly string Check = Shown(IconFont.Check);
+            public static readonly string Settings = Shown(IconFont.Settings);
+            public static readonly string Close = Shown(IconFont.Cross);
+
+            private static string Shown(string glyph) => $"U+{(int)glyph[0]:X4}";
         }
     }
 
