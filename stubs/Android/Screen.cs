@@ -392,6 +392,7 @@ namespace Xamarin.Forms.Platform.Android
                     {
                         ((IElementController)carousel).SetValueFromRenderer(CarouselView.PositionProperty, next);
                         ((IElementController)carousel).SetValueFromRenderer(CarouselView.CurrentItemProperty, now[next]);
+                        ItemView(carousel, now[next]); // the page swiped in is laid out at once
                     }
                 }
             };

@@ -43,10 +43,7 @@ namespace Luxmeter.Tests
         private RiskAssessmentModel Risk => (RiskAssessmentModel)Main.FlickeringModel.FlickeringModels[0];
 
         /// <summary>The risk chart's pin, found in the page tree as the carousel made it.</summary>
-        private Ellipse Pin => Tree(Application.Current.MainPage).OfType<RiskAssessmentPage>().Single().FindByName<Ellipse>("pin");
-
-        private static IEnumerable<Element> Tree(Element element) =>
-            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Tree));
+        private Ellipse Pin => Find<RiskAssessmentPage, Ellipse>("pin");
 
         [Fact]
         public void FlickerTabMeasuresAPeriodicLight()

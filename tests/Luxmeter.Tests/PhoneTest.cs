@@ -6,6 +6,7 @@ using System.Text;
 using Luxmeter.Services;
 using Luxmeter.ViewModels;
 using Plugin.BLE;
+using Xamarin.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -56,9 +57,16 @@ namespace Luxmeter.Tests
         /// <summary>What the app reported to App Center so far.</summary>
         protected string Reported => _error.ToString();
 
-        protected MainViewModel Main => (MainViewModel)Xamarin.Forms.Application.Current.MainPage.BindingContext;
+        protected MainViewModel Main => (MainViewModel)Application.Current.MainPage.BindingContext;
 
         protected IStorageService Storage { get; } = new StorageService();
+
+        /// <summary>The named element of the first shown view of type TView, as the Phone's renderers made it.</summary>
+        protected static TElement Find<TView, TElement>(string name) where TView : Element where TElement : Element =>
+            Tree(Application.Current.MainPage).OfType<TView>().First().FindByName<TElement>(name);
+
+        private static IEnumerable<Element> Tree(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Tree));
 
         /// <summary>Launches the app; with a filter mode given, the first-start popup is answered first.</summary>
         protected void Launch(bool? useNewFilter = false)

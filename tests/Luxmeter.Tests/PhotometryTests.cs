@@ -32,6 +32,7 @@ namespace Luxmeter.Tests
             Assert.Contains("y= 0.37262", screen);
             Assert.Contains("u= 0.22547", screen);
             Assert.Contains("v= 0.33297", screen);
+            Assert.True(Find<Luxmeter.Views.PlanckianLocusPage, Xamarin.Forms.Shapes.Ellipse>("pin").IsVisible);
 
             Phone.Swipe(Phone.Find("carousel"));
             screen = Screen;

@@ -1,3 +1,4 @@
+using System.Linq;
 using Luxmeter.Services;
 using Xunit;
 
@@ -20,6 +21,9 @@ namespace Luxmeter.Tests
             Assert.True(Storage.GetData(SettingType.UseNewFilter, false));
             Assert.True(Main.PhotometryModel.IsSelected);
             Assert.False(Main.FlickeringModel.IsSelected);
+            var d65 = Main.PhotometryModel.StandardIlluminants.Single(illuminant => illuminant.CCT == 6500).Daylight;
+            Assert.Equal(0.3128, d65.x, 3);
+            Assert.Equal(0.3292, d65.y, 3);
 
             Launch(useNewFilter: null);
             Assert.DoesNotContain("Choose filter mode", Screen);
