@@ -32,7 +32,9 @@ namespace Luxmeter.Tests
             Assert.Contains("y= 0.37262", screen);
             Assert.Contains("u= 0.22547", screen);
             Assert.Contains("v= 0.33297", screen);
-            Assert.True(Find<Luxmeter.Views.PlanckianLocusPage, Xamarin.Forms.Shapes.Ellipse>("pin").IsVisible);
+            var pin = Find<Luxmeter.Views.PlanckianLocusPage, Xamarin.Forms.Shapes.Ellipse>("pin");
+            for (int i = 0; i < 3 && !pin.IsVisible; i++) Phone.Wait(0); // the page places its pin once laid out
+            Assert.True(pin.IsVisible);
 
             Phone.Swipe(Phone.Find("carousel"));
             screen = Screen;
