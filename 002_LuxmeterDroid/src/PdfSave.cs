@@ -16,11 +16,17 @@ namespace Luxmeter.Droid
         /// </summary>
         public async void Save(PdfDocument doc, string fileName)
         {
-            // FileMode.Create overwrites any existing file at fileName. The document is saved and
-            // closed before the stream is disposed.
-            using (var stream = new FileStream(fileName, mode: FileMode.Create, access: FileAccess.Write))
+            // FileMode.Create overwrites any existing file at fileName. The document is closed
+            // even when the file cannot be opened or written.
+            try
             {
-                doc.Save(stream);
+                using (var stream = new FileStream(fileName, mode: FileMode.Create, access: FileAccess.Write))
+                {
+                    doc.Save(stream);
+                }
+            }
+            finally
+            {
                 doc.Close();
             }
 

@@ -22,12 +22,12 @@ namespace Luxmeter.Tests
         private static string[] Cycle(Func<int, ushort> sample, params int[] iterations) =>
             (iterations.Length == 0 ? Enumerable.Range(1, 10) : iterations).Select(i => Packet.Flicker(i, sample)).ToArray();
 
-        /// <summary>Connects on the photometry tab, then opens Flicker; its button already reads Hold, and tapping it starts the meter.</summary>
+        /// <summary>Opens Flicker, connects there and taps its Start, which starts the meter and reads flicker.</summary>
         private void MeasureOnFlickerTab(double seconds)
         {
-            Connect();
             Tap("Flicker");
-            Tap("Hold");
+            Connect();
+            Tap("Start");
             Phone.Wait(seconds);
         }
 
@@ -66,6 +66,22 @@ namespace Luxmeter.Tests
             Assert.Equal("1000", Value("Maximum"));
             Assert.Equal("100", Value("Minimum"));
             Assert.Equal("550", Value("Average"));
+
+            Tap("Hold");
+            Assert.False(Main.FlickeringModel.IsReadingData);
+            Assert.False(Main.PhotometryModel.IsReadingData);
+        }
+
+        [Fact]
+        public void AFastLightTakesItsModulationDepthFromWholePeriods()
+        {
+            // Period 24: 39 peaks, so the depth is measured again on the middle peak-to-peak span.
+            Meter(Cycle(i => Sine(i, 24)));
+            Launch();
+            MeasureOnFlickerTab(1);
+
+            Assert.Equal("1900 Hz", Value("Frequency"));
+            Assert.Equal("81.8 %", Value("Modulation depth"));
         }
 
         [Fact]

@@ -135,9 +135,9 @@ namespace Luxmeter.Tests
             StoreUser();
             Meter(Enumerable.Range(1, 10).Select(i => Packet.Flicker(i, Sine)).ToArray());
             Launch();
-            Connect();
             Tap("Flicker");
-            Tap("Hold");
+            Connect();
+            Tap("Start");
             Phone.Wait(1);
             Report();
 

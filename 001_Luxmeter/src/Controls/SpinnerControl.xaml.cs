@@ -9,10 +9,14 @@ namespace Luxmeter.Controls
     {
         /// <summary>
         /// This defaults to true so that the loop started in the constructor spins from the first
-        /// frame.
+        /// frame; setting it true again restarts the loop.
         /// </summary>
         public static readonly BindableProperty IsRunningProperty =
-            BindableProperty.Create(nameof(IsRunning), typeof(bool), typeof(SpinnerControl), true);
+            BindableProperty.Create(nameof(IsRunning), typeof(bool), typeof(SpinnerControl), true,
+                propertyChanged: (bindable, oldValue, newValue) =>
+                {
+                    if ((bool)newValue) ((SpinnerControl)bindable).Animate();
+                });
 
         public bool IsRunning
         {
@@ -59,14 +63,17 @@ namespace Luxmeter.Controls
         public SpinnerControl()
         {
             InitializeComponent();
-            // This is the only place the loop is started.
             Animate();
         }
+
+        bool _isAnimating;
 
         async void Animate()
         {
             // IsRunning is read only between cycles, so setting it false stops after the current
-            // turn and pause finish. Nothing restarts the loop afterwards.
+            // turn and pause finish. A loop still running is kept, so only one loop turns.
+            if (_isAnimating) return;
+            _isAnimating = true;
             while (IsRunning)
             {
                 await container.RotateTo(360, 1000, Easing.SinOut);
@@ -77,6 +84,7 @@ namespace Luxmeter.Controls
                 // every two seconds.
                 await Task.Delay(1000);
             }
+            _isAnimating = false;
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Luxmeter.Models
         public static double CalculateC(double u, double v)
         {
             // Divides by v, so v of zero is not a valid input.
-            return (4.0 - u * 10.0 * v) / v;
+            return (4.0 - u - 10.0 * v) / v;
         }
 
         public static double Calculated(double u, double v)

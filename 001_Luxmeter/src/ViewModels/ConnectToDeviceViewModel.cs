@@ -43,20 +43,19 @@ namespace Luxmeter.ViewModels
         {
             void TryToCommunicateWithDevice()
             {
-                // Exceptions thrown inside the async lambda are not caught here, because the
-                // lambda runs later on the UI thread.
-                try
+                // The lambda runs later on the UI thread, so its exceptions are caught inside it.
+                BeginInvokeOnMainThread(async () =>
                 {
-                    BeginInvokeOnMainThread(async () =>
+                    try
                     {
                         await _bluetoothService.StartScanning(DeviceDiscoveredHandler, SecondsToTimeout * 1000,
                             ScanTimeout);
-                    });
-                }
-                catch (Exception exception)
-                {
-                    HandleError(exception);
-                }
+                    }
+                    catch (Exception exception)
+                    {
+                        HandleError(exception);
+                    }
+                });
 
             }
 

@@ -270,9 +270,10 @@ namespace Luxmeter.ViewModels
                         await _bluetoothService.GetCharacteristicsAsync(device, DeviceObject.DataServiceGuid,
                             DeviceObject.ReadCharacteristicsGuid, CharacteristicUpdatedHandler);
 
-                        // Each call toggles photometry reading, so the same command both starts
-                        // and stops it.
-                        PhotometryModel.IsReadingData = !PhotometryModel.IsReadingData;
+                        // Each call toggles reading on the selected tab, so the same command both
+                        // starts and stops it.
+                        SelectableBaseModel model = FlickeringModel.IsSelected ? (SelectableBaseModel)FlickeringModel : PhotometryModel;
+                        model.IsReadingData = !model.IsReadingData;
                     }
                     catch (Exception e)
                     {
@@ -610,14 +611,15 @@ namespace Luxmeter.ViewModels
                         FlickeringModel.SetFlickerIndex(avgAreaAboveMean);
                         
                         // This second modulation-depth update runs only when there are at least 20
-                        // peaks (5% of the peak count rounded down to at least 1). The range start
-                        // is derived from the peak count and used as a sample index.
+                        // peaks (5% of the peak count rounded down to at least 1). It takes that
+                        // many whole periods, between peaks, from the middle of the samples.
                         var percentageOfData = (int)(peaks.Count * 0.05);
 
                         if (percentageOfData > 0)
                         {
                             var startingIndex = (peaks.Count - percentageOfData) / 2;
-                            var selectedRange = PhotodiodeData.GetRange(startingIndex, percentageOfData);
+                            var selectedRange = PhotodiodeData.GetRange(peaks[startingIndex],
+                                peaks[startingIndex + percentageOfData] - peaks[startingIndex]);
 
                             var localMin = selectedRange.Min();
                             var localMax = selectedRange.Max();

@@ -20,6 +20,7 @@ namespace Luxmeter.ViewModels
 
         Action _buttonAction;
         Action _secondButtonAction;
+        bool _isClosing;
 
         string _buttonTitle;
         public string ButtonTitle
@@ -96,6 +97,9 @@ namespace Luxmeter.ViewModels
 
         async void OnButtonClicked()
         {
+            // A second tap while this popup closes would pop another popup and run the action twice.
+            if (_isClosing) return;
+            _isClosing = true;
             CloseCommand?.Execute();
             // Let the popup's close animation finish before running the action, so an action that
             // navigates or opens another popup does not start while this one is still on screen.
@@ -106,6 +110,8 @@ namespace Luxmeter.ViewModels
 
         async void OnSecondButtonClicked()
         {
+            if (_isClosing) return;
+            _isClosing = true;
             CloseCommand?.Execute();
             await Task.Delay(300);
             _secondButtonAction?.Invoke();
