@@ -272,7 +272,7 @@ namespace Luxmeter.ViewModels
 
                         // Each call toggles reading on the selected tab, so the same command both
                         // starts and stops it.
-                        SelectableBaseModel model = FlickeringModel.IsSelected ? (SelectableBaseModel)FlickeringModel : PhotometryModel;
+                        SelectableBaseModel model = FlickeringModel.IsSelected ? FlickeringModel : PhotometryModel;
                         model.IsReadingData = !model.IsReadingData;
                     }
                     catch (Exception e)
