@@ -154,10 +154,10 @@ namespace Luxmeter.Tests
         [Fact]
         public void AReportFromThePhotometryTabAlsoTakesTheFlickerThatFollowsIt()
         {
-            // Two seconds of photometry, then two flicker cycles of a second each. Report, tapped while the
+            // 1.4 seconds of photometry, then two flicker cycles of a second each. Report, tapped while the
             // photometry still comes, reads the flicker that follows for the two seconds its page waits, then stops it.
             var cycle = Enumerable.Range(1, 10).Select(i => Packet.Flicker(i, Sine));
-            Meter(Packet.PhotometrySeries(20).Concat(cycle).Concat(cycle).ToArray());
+            Meter(Packet.PhotometrySeries(14).Concat(cycle).Concat(cycle).ToArray());
             StoreUser();
             Launch();
             Connect();
