@@ -103,6 +103,7 @@ namespace Luxmeter.Tests
             Launch();
             Connect();
             Tap("Start");
+            Phone.Wait(0.5);
 
             Assert.Equal(0, Illuminance.Illuminance);
             Assert.Equal(0, Illuminance.CCT);

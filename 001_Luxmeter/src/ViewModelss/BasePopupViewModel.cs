@@ -27,6 +27,7 @@ namespace Luxmeter.ViewModelss
         private string _message;
         private bool _canClose = true;
         private bool _canCloseByBackground = true;
+        private bool _isClosed;
 
         public INavigationService NavigationService { get; private set; }
         public IPopupNavigation PopupNavigation { get; private set; }
@@ -77,7 +78,9 @@ namespace Luxmeter.ViewModelss
         private async void OnClose()
         {
             // Pops whichever popup is on top of the stack, not necessarily the one bound to this
-            // view model.
+            // view model, so a second tap while it closes would pop another popup.
+            if (_isClosed) return;
+            _isClosed = true;
             await PopupNavigation.PopAsync(animate: true);
         }
 
