@@ -20,7 +20,6 @@ namespace Luxmeter.ViewModels
 
         Action _buttonAction;
         Action _secondButtonAction;
-        bool _isClosing;
 
         string _buttonTitle;
         public string ButtonTitle
@@ -97,9 +96,8 @@ namespace Luxmeter.ViewModels
 
         async void OnButtonClicked()
         {
-            // A second tap while this popup closes would pop another popup and run the action twice.
-            if (_isClosing) return;
-            _isClosing = true;
+            // CloseCommand marks the popup closed, so a later tap, here or on its X, runs no action.
+            if (IsClosed) return;
             CloseCommand?.Execute();
             // Let the popup's close animation finish before running the action, so an action that
             // navigates or opens another popup does not start while this one is still on screen.
@@ -110,8 +108,7 @@ namespace Luxmeter.ViewModels
 
         async void OnSecondButtonClicked()
         {
-            if (_isClosing) return;
-            _isClosing = true;
+            if (IsClosed) return;
             CloseCommand?.Execute();
             await Task.Delay(300);
             _secondButtonAction?.Invoke();

@@ -27,10 +27,10 @@ namespace Luxmeter.ViewModelss
         private string _message;
         private bool _canClose = true;
         private bool _canCloseByBackground = true;
-        private bool _isClosed;
 
         public INavigationService NavigationService { get; private set; }
         public IPopupNavigation PopupNavigation { get; private set; }
+        protected bool IsClosed { get; private set; }
 
         public string Title
         {
@@ -79,8 +79,8 @@ namespace Luxmeter.ViewModelss
         {
             // Pops whichever popup is on top of the stack, not necessarily the one bound to this
             // view model, so a second tap while it closes would pop another popup.
-            if (_isClosed) return;
-            _isClosed = true;
+            if (IsClosed) return;
+            IsClosed = true;
             await PopupNavigation.PopAsync(animate: true);
         }
 
