@@ -13,15 +13,6 @@ namespace Luxmeter.Tests
 {
     public class FlickerTests : PhoneTest
     {
-        /// <summary>A light of 1000 at its brightest and 100 at its dimmest, repeating every 120 samples.</summary>
-        private static ushort Sine(int i) => Sine(i, 120);
-
-        private static ushort Sine(int i, int period) => (ushort)Math.Round(550 + 450 * Math.Sin(2 * Math.PI * i / period));
-
-        /// <summary>One measuring cycle: the flicker packets with these iterations, in this order.</summary>
-        private static string[] Cycle(Func<int, ushort> sample, params int[] iterations) =>
-            (iterations.Length == 0 ? Enumerable.Range(1, 10) : iterations).Select(i => Packet.Flicker(i, sample)).ToArray();
-
         /// <summary>Opens Flicker, connects there and taps its Start, which starts the meter and reads flicker.</summary>
         private void MeasureOnFlickerTab(double seconds)
         {
@@ -48,7 +39,7 @@ namespace Luxmeter.Tests
         [Fact]
         public void FlickerTabMeasuresAPeriodicLight()
         {
-            Meter(Cycle(Sine));
+            Meter(Packet.FlickerCycle(Packet.Sine));
             Launch();
             MeasureOnFlickerTab(1);
 
@@ -76,7 +67,7 @@ namespace Luxmeter.Tests
         public void AFastLightTakesItsModulationDepthFromWholePeriods()
         {
             // Period 24: 39 peaks, so the depth is measured again on the middle peak-to-peak span.
-            Meter(Cycle(i => Sine(i, 24)));
+            Meter(Packet.FlickerCycle(i => Packet.Sine(i, 24)));
             Launch();
             MeasureOnFlickerTab(1);
 
@@ -88,7 +79,7 @@ namespace Luxmeter.Tests
         public void AnIterationOutOfOrderDiscardsItsCycleUntilTheNextOneStarts()
         {
             // The first cycle, of a faster light, has iterations 4 and 5 swapped; the next cycle is in order.
-            Meter(Cycle(i => Sine(i, 60), 1, 2, 3, 5, 4, 6, 7, 8, 9, 10).Concat(Cycle(Sine)).ToArray());
+            Meter(Packet.FlickerCycle(i => Packet.Sine(i, 60), 1, 2, 3, 5, 4, 6, 7, 8, 9, 10).Concat(Packet.FlickerCycle(Packet.Sine)).ToArray());
             Launch();
             var frequencies = new ConcurrentQueue<double?>();
             Risk.PropertyChanged += (_, e) =>
@@ -105,7 +96,7 @@ namespace Luxmeter.Tests
         [Fact]
         public void ASteadyLightGivesNoModulationDepthFlickerIndexOrReport()
         {
-            Meter(Cycle(_ => 500));
+            Meter(Packet.FlickerCycle(_ => 500));
             Launch();
             MeasureOnFlickerTab(1);
 

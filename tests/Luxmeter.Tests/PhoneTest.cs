@@ -137,6 +137,11 @@ namespace Luxmeter.Tests
             return Hex(stream);
         }
 
+        /// <summary>A light of 1000 at its brightest and 100 at its dimmest, repeating every 120 samples.</summary>
+        public static ushort Sine(int i) => Sine(i, 120);
+
+        public static ushort Sine(int i, int period) => (ushort)Math.Round(550 + 450 * Math.Sin(2 * Math.PI * i / period));
+
         /// <summary>198 bytes: indicator, type 2, counter, header, iteration, 96 samples.</summary>
         public static string Flicker(int iteration, Func<int, ushort> sample)
         {
@@ -154,6 +159,10 @@ namespace Luxmeter.Tests
         /// <summary>Packets counted from 1; the first after start is dropped by the app.</summary>
         public static string[] PhotometrySeries(int count, ushort status = Healthy, float[] colors = null) =>
             Enumerable.Range(1, count).Select(i => Photometry((ushort)i, status, colors)).ToArray();
+
+        /// <summary>One measuring cycle: the flicker packets with these iterations (1 to 10 when none are given), in this order.</summary>
+        public static string[] FlickerCycle(Func<int, ushort> sample, params int[] iterations) =>
+            (iterations.Length == 0 ? Enumerable.Range(1, 10) : iterations).Select(i => Flicker(i, sample)).ToArray();
 
         private static string Hex(MemoryStream stream) => string.Join(" ", stream.ToArray().Select(b => b.ToString("x2")));
     }

@@ -65,9 +65,6 @@ namespace Luxmeter.Tests
 
         private static string Shown(double? value) => value.Value.ToString();
 
-        /// <summary>A light of 1000 at its brightest and 100 at its dimmest, repeating every 120 samples.</summary>
-        private static ushort Sine(int i) => (ushort)Math.Round(550 + 450 * Math.Sin(2 * Math.PI * i / 120));
-
         [Fact]
         public void ReportShowsWritesAndSendsTheMeasurement()
         {
@@ -133,7 +130,7 @@ namespace Luxmeter.Tests
         public void AReportFromTheFlickerTabHoldsTheFlickerValues()
         {
             StoreUser();
-            Meter(Enumerable.Range(1, 10).Select(i => Packet.Flicker(i, Sine)).ToArray());
+            Meter(Packet.FlickerCycle(Packet.Sine));
             Launch();
             Tap("Flicker");
             Connect();
@@ -156,7 +153,7 @@ namespace Luxmeter.Tests
         {
             // 1.4 seconds of photometry, then two flicker cycles of a second each. Report, tapped while the
             // photometry still comes, reads the flicker that follows for the two seconds its page waits, then stops it.
-            var cycle = Enumerable.Range(1, 10).Select(i => Packet.Flicker(i, Sine));
+            var cycle = Packet.FlickerCycle(Packet.Sine);
             Meter(Packet.PhotometrySeries(14).Concat(cycle).Concat(cycle).ToArray());
             StoreUser();
             Launch();
