@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Text.Json;
-using Luxmeter.ViewModelss;
 using Xamarin.Essentials;
 using Luxmeter.Views;
 using Luxmeter.Translations;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Luxmeter.ViewModelss;
 using Prism.Commands;
 using Prism.Navigation;
 using Rg.Plugins.Popup.Contracts;

@@ -1,6 +1,6 @@
 using System;
 
-using Luxmeter.ViewModelss;
+using Luxmeter.ViewModels;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

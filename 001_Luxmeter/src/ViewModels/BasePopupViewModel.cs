@@ -7,7 +7,7 @@ using Prism.Navigation;
 using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Pages;
 
-namespace Luxmeter.ViewModelss
+namespace Luxmeter.ViewModels
 {
     /// <summary>
     /// Shared base for popup view models; holds the popup's title, message and closing rules.
