@@ -29,7 +29,7 @@ namespace Luxmeter.Models
         /// <summary>
         /// Luminous flux
         /// </summary>
-        private const float lluminanceConversionFactor = 1;
+        private const float IlluminanceConversionFactor = 1;
 
         #endregion
 
@@ -111,7 +111,7 @@ namespace Luxmeter.Models
             float incremental = DataCollectionTime / data.Count;
             for (int i = 0; i < 960 && i < data.Count; i++)
             {
-                data0.Add(new IlluminanceChartData(i * incremental, data[i] * lluminanceConversionFactor));
+                data0.Add(new IlluminanceChartData(i * incremental, data[i] * IlluminanceConversionFactor));
             }
 
             // Assigning a new list raises the change that recomputes minimum, maximum and average.

@@ -91,7 +91,7 @@ namespace Luxmeter.Services
             }
         }
 
-        public async Task GetCharacteristicsAsync(IDevice connectedDevice, Guid serviceGuid, Guid characteristiGuid, EventHandler<CharacteristicUpdatedEventArgs> characteristicUpdatedHandler)
+        public async Task GetCharacteristicsAsync(IDevice connectedDevice, Guid serviceGuid, Guid characteristicGuid, EventHandler<CharacteristicUpdatedEventArgs> characteristicUpdatedHandler)
         {
             // The larger MTU is requested before subscribing so each notification can carry more
             // than the default payload.
@@ -105,7 +105,7 @@ namespace Luxmeter.Services
                 return;
             }
 
-            var readData = await service.GetCharacteristicAsync(characteristiGuid);
+            var readData = await service.GetCharacteristicAsync(characteristicGuid);
             if (readData != null)
             {
                 // Detach first so repeated calls for the same characteristic do not deliver each
@@ -119,7 +119,7 @@ namespace Luxmeter.Services
         /// <summary>
         /// Only unsubscribes the handler; notifications on the device are not stopped here.
         /// </summary>
-        public async Task DetachCharacteristicsAsync(IDevice connectedDevice, Guid serviceGuid, Guid characteristiGuid, EventHandler<CharacteristicUpdatedEventArgs> characteristicUpdatedHandler)
+        public async Task DetachCharacteristicsAsync(IDevice connectedDevice, Guid serviceGuid, Guid characteristicGuid, EventHandler<CharacteristicUpdatedEventArgs> characteristicUpdatedHandler)
         {
             var service = await connectedDevice.GetServiceAsync(serviceGuid);
 
@@ -128,7 +128,7 @@ namespace Luxmeter.Services
                 return;
             }
 
-            var readData = await service.GetCharacteristicAsync(characteristiGuid);
+            var readData = await service.GetCharacteristicAsync(characteristicGuid);
             if (readData != null)
             {
                 readData.ValueUpdated -= characteristicUpdatedHandler;

@@ -38,8 +38,8 @@ namespace Luxmeter.Services
         /// Subscribes the handler to updates on the given characteristic. Call
         /// DetachCharacteristicsAsync with the same GUIDs and handler to stop them.
         /// </summary>
-        Task GetCharacteristicsAsync(IDevice connectedDevice, Guid serviceGuid, Guid characteristiGuid, EventHandler<CharacteristicUpdatedEventArgs> characteristicUpdatedHandler);
-        Task DetachCharacteristicsAsync(IDevice connectedDevice, Guid serviceGuid, Guid characteristiGuid, EventHandler<CharacteristicUpdatedEventArgs> characteristicUpdatedHandler);
+        Task GetCharacteristicsAsync(IDevice connectedDevice, Guid serviceGuid, Guid characteristicGuid, EventHandler<CharacteristicUpdatedEventArgs> characteristicUpdatedHandler);
+        Task DetachCharacteristicsAsync(IDevice connectedDevice, Guid serviceGuid, Guid characteristicGuid, EventHandler<CharacteristicUpdatedEventArgs> characteristicUpdatedHandler);
         /// <summary>
         /// Despite its name, the handler is invoked when a device connects.
         /// </summary>

@@ -33,7 +33,7 @@ namespace Luxmeter.ViewModels
         internal Action AdditionalAction;
 
         public string FilePath { get; private set; }
-        public string SendorDataFilePath { get; private set; }
+        public string SensorDataFilePath { get; private set; }
         /// <summary>
         /// Sending needs both a report path and a recipient; with an empty stored e-mail the send
         /// option stays off.
@@ -60,11 +60,11 @@ namespace Luxmeter.ViewModels
             set => SetProperty(ref _fileName, value);
         }
 
-        string _sensorDatafileName;
+        string _sensorDataFileName;
         public string SensorDataFileName
         {
-            get => _sensorDatafileName;
-            set => SetProperty(ref _sensorDatafileName, value);
+            get => _sensorDataFileName;
+            set => SetProperty(ref _sensorDataFileName, value);
         }
 
 
@@ -191,13 +191,13 @@ namespace Luxmeter.ViewModels
                 while (true)
                 {
                     var name = string.Format(SENSOR_DATA_FILE_NAME, date + (_count == 0 ? "" : string.Format(" ({0})", _count)));
-                    SendorDataFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), name + ".json");
+                    SensorDataFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), name + ".json");
 
-                    if (!File.Exists(SendorDataFilePath))
+                    if (!File.Exists(SensorDataFilePath))
                     {
                         // Unlike FileName, this holds the full path, because PrepareSensorDataFile
                         // writes to it and OnSend attaches it.
-                        SensorDataFileName = SendorDataFilePath;
+                        SensorDataFileName = SensorDataFilePath;
                         break;
                     }
 

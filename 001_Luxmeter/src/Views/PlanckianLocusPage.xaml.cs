@@ -79,7 +79,7 @@ namespace Luxmeter.Views
             }
 
             var pinWidth = pin.WidthRequest;
-            var pinHeght = pin.HeightRequest;
+            var pinHeight = pin.HeightRequest;
 
             var xLocusMax = planckianLocusChart.Width;
             var yLocusMax = planckianLocusChart.Height;
@@ -97,7 +97,7 @@ namespace Luxmeter.Views
             pin.TranslationX = (xLocusMax - chartXStartOffset - chartXEndOffset) * (x.Value / 0.8) - (pinWidth / 2) + chartXStartOffset;
             // The pin starts at the bottom edge, so negative translation moves it up; y spans
             // 0..0.9 across the plot height, with half the pin height added back to centre it.
-            pin.TranslationY = -((yLocusMax - chartYStartOffset - chartYEndOffset) * (y.Value / 0.9)) + (pinHeght / 2) - chartYStartOffset;
+            pin.TranslationY = -((yLocusMax - chartYStartOffset - chartYEndOffset) * (y.Value / 0.9)) + (pinHeight / 2) - chartYStartOffset;
         }
     }
 }

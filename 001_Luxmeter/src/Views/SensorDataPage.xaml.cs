@@ -31,11 +31,11 @@ namespace Luxmeter.Views
             // Only additions scroll; removals, resets and moves leave the position unchanged.
             if ( e.Action == NotifyCollectionChangedAction.Add )
             {
-                ScrollToThebottom();
+                ScrollToTheBottom();
             }
         }
 
-        private void ScrollToThebottom()
+        private void ScrollToTheBottom()
         {
             // CollectionChanged may fire off the UI thread, and ScrollTo must run on it; the index
             // is read when the call runs, so it targets the newest item even if more were added
