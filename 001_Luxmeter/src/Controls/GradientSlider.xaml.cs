@@ -16,7 +16,7 @@ namespace Luxmeter.Controls
             nameof(IconText), typeof(string), typeof(GradientSlider), null, BindingMode.OneWay);
 
         public static readonly BindableProperty ValueProperty = BindableProperty.Create(
-            nameof(Value), typeof(double?), typeof(GradientSlider), null, BindingMode.OneWay, null, null, OnPropertyChanging);
+            nameof(Value), typeof(double?), typeof(GradientSlider), null, BindingMode.OneWay, null, null, OnValueChanging);
 
         public static readonly BindableProperty UnitProperty = BindableProperty.Create(
             nameof(Unit), typeof(string), typeof(GradientSlider), null, BindingMode.OneWay);
@@ -87,7 +87,7 @@ namespace Luxmeter.Controls
             }
         }
 
-        static void OnPropertyChanging(BindableObject bindable, object oldValue, object newValue)
+        static void OnValueChanging(BindableObject bindable, object oldValue, object newValue)
         {
             double? value = newValue as double?;
             GradientSlider gradientSlider = bindable as GradientSlider;
@@ -104,15 +104,15 @@ namespace Luxmeter.Controls
                 // Fraction of the way from MinValue to MaxValue, clamped to 0..1 so the marker
                 // stays on the bar. Example: MinValue 0, MaxValue 200, reading 50 gives 0.25; a
                 // reading of 300 gives 1. MinValue equal to MaxValue divides by zero.
-                var d = (value.Value - gradientSlider.MinValue) / (gradientSlider.MaxValue - gradientSlider.MinValue);
-                if (d < 0)
-                    d = 0;
-                if (d > 1)
-                    d = 1;
+                var fraction = (value.Value - gradientSlider.MinValue) / (gradientSlider.MaxValue - gradientSlider.MinValue);
+                if (fraction < 0)
+                    fraction = 0;
+                if (fraction > 1)
+                    fraction = 1;
                 // Subtracting half the marker width centres it on the computed point. The bar
                 // width is read at the moment of the change, so a reading set before layout uses a
                 // width that is not yet final.
-                gradientSlider.indicator.TranslateTo(gradientSlider.slider.Width * d - gradientSlider.indicator.Width / 2, 0, 150);
+                gradientSlider.indicator.TranslateTo(gradientSlider.slider.Width * fraction - gradientSlider.indicator.Width / 2, 0, 150);
             }
             else
             {

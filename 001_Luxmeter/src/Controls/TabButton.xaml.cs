@@ -80,44 +80,44 @@ namespace Luxmeter.Controls
         /// </summary>
         private static void OnGlyphChanging(BindableObject bindable, object oldValue, object newValue)
         {
-            if (newValue is string Glyph)
+            if (newValue is string glyph)
             {
-                var TabButton = bindable as TabButton;
+                var tabButton = bindable as TabButton;
 
                 // A new FontImageSource is built on each change, using the "FontIcons" font family
                 // that the IconFont code points belong to.
-                TabButton.icon.Source = new FontImageSource
+                tabButton.icon.Source = new FontImageSource
                 {
                     FontFamily = "FontIcons",
-                    Glyph = Glyph,
-                    Size = TabButton.GlyphSize,
-                    Color = TabButton.GlyphColor
+                    Glyph = glyph,
+                    Size = tabButton.GlyphSize,
+                    Color = tabButton.GlyphColor
                 };
             }
         }
 
         private static void OnIsSelectedChanging(BindableObject bindable, object oldValue, object newValue)
         {
-            if (newValue is bool IsSelected)
+            if (newValue is bool isSelected)
             {
-                var TabButton = bindable as TabButton;
+                var tabButton = bindable as TabButton;
 
                 // Captured only once. A BackgroundColor set after the first IsSelected change is
                 // overwritten by the next change and never restored.
-                if (!TabButton._initialBackgroundColor.HasValue)
+                if (!tabButton._initialBackgroundColor.HasValue)
                 {
-                    TabButton._initialBackgroundColor = TabButton.BackgroundColor;
+                    tabButton._initialBackgroundColor = tabButton.BackgroundColor;
                 }
 
-                if (IsSelected)
+                if (isSelected)
                 {
                     // SelectedBackgroundColor defaults to Transparent, so a selected tab with no
                     // colour set has no background.
-                    TabButton.BackgroundColor = TabButton.SelectedBackgroundColor;
+                    tabButton.BackgroundColor = tabButton.SelectedBackgroundColor;
                 }
                 else
                 {
-                    TabButton.BackgroundColor = TabButton._initialBackgroundColor.Value;
+                    tabButton.BackgroundColor = tabButton._initialBackgroundColor.Value;
                 }
             }
         }

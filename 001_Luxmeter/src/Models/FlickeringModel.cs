@@ -105,17 +105,17 @@ namespace Luxmeter.Models
 
         internal void SetRawData(List<double> data)
         {
-            var data0 = new List<IlluminanceChartData>();
+            var chartData = new List<IlluminanceChartData>();
             // Time step comes from the full sample count even when only the first 960 are charted,
             // so 1920 samples give 10 / 1920 s per point and the chart covers 5 s.
             float incremental = DataCollectionTime / data.Count;
             for (int i = 0; i < 960 && i < data.Count; i++)
             {
-                data0.Add(new IlluminanceChartData(i * incremental, data[i] * IlluminanceConversionFactor));
+                chartData.Add(new IlluminanceChartData(i * incremental, data[i] * IlluminanceConversionFactor));
             }
 
             // Assigning a new list raises the change that recomputes minimum, maximum and average.
-            _rawDataModel.ChartData = new List<IlluminanceChartData>(data0);
+            _rawDataModel.ChartData = new List<IlluminanceChartData>(chartData);
         }
 
         #endregion

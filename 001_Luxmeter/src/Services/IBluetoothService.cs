@@ -40,10 +40,7 @@ namespace Luxmeter.Services
         /// </summary>
         Task GetCharacteristicsAsync(IDevice connectedDevice, Guid serviceGuid, Guid characteristicGuid, EventHandler<CharacteristicUpdatedEventArgs> characteristicUpdatedHandler);
         Task DetachCharacteristicsAsync(IDevice connectedDevice, Guid serviceGuid, Guid characteristicGuid, EventHandler<CharacteristicUpdatedEventArgs> characteristicUpdatedHandler);
-        /// <summary>
-        /// Despite its name, the handler is invoked when a device connects.
-        /// </summary>
-        void DeviceConnected(EventHandler<DeviceEventArgs> deviceDisconnectedHandler);
+        void DeviceConnected(EventHandler<DeviceEventArgs> deviceConnectedHandler);
         void DeviceConnectionLost(EventHandler<DeviceErrorEventArgs> deviceConnectionLostHandler);
         void DeviceDisconnected(EventHandler<DeviceEventArgs> deviceDisconnectedHandler);
     }

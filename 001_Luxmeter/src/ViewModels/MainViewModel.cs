@@ -312,7 +312,7 @@ namespace Luxmeter.ViewModels
                 return filteredData;
             }
             
-            double[] LowPassFilter2(double[] samples, double alpha)
+            double[] ExponentialLowPassFilter(double[] samples, double alpha)
             {
                 var filteredSamples = new double[samples.Length];
                 if (samples.Length > 0)
@@ -493,7 +493,7 @@ namespace Luxmeter.ViewModels
 
                     // Calculations.
                     var xyz = new CIEXYZ(dispersedColorRaw);
-                    var uvw = new CIEUCS(xyz.xy);
+                    var uv = new CIEUCS(xyz.xy);
 
                     // Until the user picks a filter mode, the stored key is missing and the
                     // standard filter (false) is used.
@@ -509,7 +509,7 @@ namespace Luxmeter.ViewModels
                     var lightTemperature = CIEUCS.CalculateCCT(xyz.xy.x, xyz.xy.y);
                     PhotometryModel.SetLightTemperature(lightTemperature);
                     PhotometryModel.Set_xyChromaticity(xyz.xy);
-                    PhotometryModel.Set_uvChromaticity(uvw.u, uvw.v);
+                    PhotometryModel.Set_uvChromaticity(uv.u, uv.v);
                     PhotometryModel.SetRA(GetPseudoDoubleWithinRange(82.2, 86.9));
                     PhotometryModel.AddNewSensorData(dispersedColor, dispersedColorRaw, counter);
                     PhotometryModel.RefreshIsReportEnabled();
@@ -551,7 +551,7 @@ namespace Luxmeter.ViewModels
                         // An exponential filter (alpha 0.1) runs first, then a ±25-sample moving
                         // average. The moving average leaves the first and last 25 entries at
                         // zero, so peaks can only be found in between.
-                        var smoothedData = LowPassFilter(LowPassFilter2(photoValues, 0.1), smoothTime);
+                        var smoothedData = LowPassFilter(ExponentialLowPassFilter(photoValues, 0.1), smoothTime);
                         
                         var peaks = FindPeaks(smoothedData, peakThreshold);
                         
@@ -642,21 +642,21 @@ namespace Luxmeter.ViewModels
                 ShowInfoPopup(Translation.BatteryLevelIsLow);
                 DisconnectDevice();
             }
-            catch (LightColorModuleException w)
+            catch (LightColorModuleException exception)
             {
-                ExceptionHandler(w); // Log error and save to storage.
+                ExceptionHandler(exception); // Log error and save to storage.
                 ShowInfoPopup(Translation.DeviceErrorLightColor);
                 DisconnectDevice();
             }
-            catch (PhotodiodeException q)
+            catch (PhotodiodeException exception)
             {
-                ExceptionHandler(q);
+                ExceptionHandler(exception);
                 ShowInfoPopup(Translation.DeviceErrorPhotodiode);
                 DisconnectDevice();
             }
-            catch (Exception v)
+            catch (Exception exception)
             {
-                ExceptionHandler(v);
+                ExceptionHandler(exception);
                 PhotodiodeData = new List<double>();
             }
         }
