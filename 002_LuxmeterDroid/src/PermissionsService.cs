@@ -24,7 +24,7 @@ namespace Luxmeter.Droid
 
             // From API 31, Bluetooth scanning needs BLUETOOTH_SCAN/CONNECT. Older systems need
             // location permission for scanning instead.
-            if ((int) Android.OS.Build.VERSION.SdkInt >= 31)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.S)
             {
                 permissionStatus = await Permissions.CheckStatusAsync<BluetoothSPermission>();
 

@@ -43,7 +43,7 @@ namespace Luxmeter.Models
         {
             get
             {
-                return new CIERGB(0.0, 168.0, 166.0); ;
+                return new CIERGB(0.0, 168.0, 166.0);
             }
         }
         /// <summary>

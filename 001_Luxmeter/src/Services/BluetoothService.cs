@@ -37,7 +37,6 @@ namespace Luxmeter.Services
                 CrossBluetoothLE.Current.Adapter.ScanTimeoutElapsed -= scanTimeoutElapsedHandler;
                 CrossBluetoothLE.Current.Adapter.ScanTimeoutElapsed += scanTimeoutElapsedHandler;
                 CrossBluetoothLE.Current.Adapter.ScanMode = ScanMode.LowPower;
-                var options = new ScanFilterOptions();
                 await CrossBluetoothLE.Current.Adapter.StartScanningForDevicesAsync();
             }
         }

@@ -130,8 +130,6 @@ namespace Luxmeter.ViewModels
         {
             try
             {
-                Application.Current.Resources.TryGetValue("Primary", out var primaryColor);
-
                 await Browser.OpenAsync("https://privacy-policy.example/privacy", new BrowserLaunchOptions
                 {
                     LaunchMode = BrowserLaunchMode.SystemPreferred,
@@ -146,12 +144,12 @@ namespace Luxmeter.ViewModels
 
         async void OnSensorData()
         {
-            await NavigationService.NavigateAsync($"{nameof(DeviceDetailsPage)}");
+            await NavigationService.NavigateAsync(nameof(DeviceDetailsPage));
         }
 
         async void OnSensorManual()
         {
-            await NavigationService.NavigateAsync($"{nameof(ManualPage)}");
+            await NavigationService.NavigateAsync(nameof(ManualPage));
         }
 
         bool ValidateFirstName()

@@ -24,8 +24,7 @@ namespace Luxmeter.Views
 
             try
             {
-                object viewModel = BindingContext;
-                if (viewModel is ReportViewModel vm)
+                if (BindingContext is ReportViewModel vm)
                 {
 
                     // Before layout, Width and Height are -1, so the pin is placed only after this
