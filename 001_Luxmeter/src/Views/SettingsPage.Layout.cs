@@ -36,7 +36,7 @@ namespace Luxmeter.Views
                 HorizontalOptions = LayoutOptions.Start,
                 BackgroundColor = Color.Transparent
             };
-            backButton.SetValue(AnimatedFontImageButton.GlyphProperty, "\uE900");
+            backButton.SetValue(AnimatedFontImageButton.GlyphProperty, IconFont.ArrowLeft);
             backButton.SetBinding(ImageButton.CommandProperty, "BackCommand");
             grid.Children.Add(backButton);
 
@@ -52,7 +52,7 @@ namespace Luxmeter.Views
             };
             acceptButton.GlyphColor = GetResource<Color>("AlarmingSlime");
             acceptButton.BackgroundColor = GetResource<Color>("RhineCastle");
-            acceptButton.SetValue(AnimatedFontImageButton.GlyphProperty, "\uE903");
+            acceptButton.SetValue(AnimatedFontImageButton.GlyphProperty, IconFont.Check);
             acceptButton.SetBinding(ImageButton.CommandProperty, "AcceptCommand");
             grid.Children.Add(acceptButton);
 
@@ -61,23 +61,23 @@ namespace Luxmeter.Views
             accountLabel.Style = GetResource<Style>("TitleLabelStyle");
             grid.Children.Add(accountLabel);
 
-            var firstNameEdit = CreateTextEdit(3, LayoutOptions.Start, Translation.YourName, "FirstName", "\uE90D");
+            var firstNameEdit = CreateTextEdit(3, LayoutOptions.Start, Translation.YourName, "FirstName", IconFont.User);
             firstNameEdit.SetValue(EditBase.ErrorTextProperty, Translation.YourNameIsNotValid);
             firstNameEdit.SetBinding(EditBase.HasErrorProperty, "FirstNameHasError");
             grid.Children.Add(firstNameEdit);
 
-            var surnameEdit = CreateTextEdit(4, LayoutOptions.Center, Translation.YourSurname, "SurnameName", "\uE90D");
+            var surnameEdit = CreateTextEdit(4, LayoutOptions.Center, Translation.YourSurname, "SurnameName", IconFont.User);
             surnameEdit.SetValue(EditBase.ErrorTextProperty, Translation.YourSurnameIsNotValid);
             surnameEdit.SetBinding(EditBase.HasErrorProperty, "SurnameNameHasError");
             grid.Children.Add(surnameEdit);
 
-            var emailEdit = CreateTextEdit(5, LayoutOptions.Center, Translation.Email, "EmailAddress", "\uE906");
+            var emailEdit = CreateTextEdit(5, LayoutOptions.Center, Translation.Email, "EmailAddress", IconFont.Email);
             emailEdit.SetValue(TextEditBase.KeyboardProperty, Keyboard.Email);
             emailEdit.SetValue(EditBase.ErrorTextProperty, Translation.EmailIsNotValid);
             emailEdit.SetBinding(EditBase.HasErrorProperty, "EmailAddressHasError");
             grid.Children.Add(emailEdit);
 
-            var phoneEdit = CreateTextEdit(6, LayoutOptions.Center, Translation.PhoneNumber, "PhoneNumber", "\uE908");
+            var phoneEdit = CreateTextEdit(6, LayoutOptions.Center, Translation.PhoneNumber, "PhoneNumber", IconFont.Phone);
             phoneEdit.SetValue(TextEditBase.KeyboardProperty, Keyboard.Telephone);
             grid.Children.Add(phoneEdit);
 
