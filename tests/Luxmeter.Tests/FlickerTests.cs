@@ -13,15 +13,6 @@ namespace Luxmeter.Tests
 {
     public class FlickerTests : PhoneTest
     {
-        /// <summary>Opens Flicker, connects there and taps its Start, which starts the meter and reads flicker.</summary>
-        private void MeasureOnFlickerTab(double seconds)
-        {
-            Tap("Flicker");
-            Connect();
-            Tap("Start");
-            Phone.Wait(seconds);
-        }
-
         /// <summary>The value the screen shows above a caption (the risk and raw data panels).</summary>
         private string Value(string caption)
         {

@@ -89,6 +89,15 @@ namespace Luxmeter.Tests
             Phone.Wait(3);
         }
 
+        /// <summary>Opens Flicker, connects there and taps its Start, which starts the meter and reads flicker.</summary>
+        protected void MeasureOnFlickerTab(double seconds)
+        {
+            Tap("Flicker");
+            Connect();
+            Tap("Start");
+            Phone.Wait(seconds);
+        }
+
         /// <summary>Writes the meter's packet file and makes it the simulated meter.</summary>
         protected void Meter(params string[] packets)
         {

@@ -132,10 +132,7 @@ namespace Luxmeter.Tests
             StoreUser();
             Meter(Packet.FlickerCycle(Packet.Sine));
             Launch();
-            Tap("Flicker");
-            Connect();
-            Tap("Start");
-            Phone.Wait(1);
+            MeasureOnFlickerTab(1);
             Report();
 
             var screen = Screen;
