@@ -15,10 +15,10 @@ namespace Luxmeter.Droid
     public class PermissionsService : IPermissionsService    {
         
         /// <summary>
-        /// Despite the name, on Android 12 (API 31) and newer this returns the Bluetooth
-        /// scan/connect status, not the location status.
+        /// On Android 12 (API 31) and newer this returns the Bluetooth scan/connect status,
+        /// before that the location status.
         /// </summary>
-        public async System.Threading.Tasks.Task<PermissionStatus> CheckAndRequestLocationPermission()
+        public async System.Threading.Tasks.Task<PermissionStatus> CheckAndRequestBluetoothScanPermission()
         {
             PermissionStatus permissionStatus;
 

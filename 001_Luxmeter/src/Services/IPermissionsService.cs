@@ -4,10 +4,10 @@ using Xamarin.Essentials;
 namespace Luxmeter.Services
 {
     /// <summary>
-    /// Location access is requested through this service; the caller gets the resulting status.
+    /// The permission that Bluetooth scanning needs is requested through this service; the caller gets the resulting status.
     /// </summary>
     public interface IPermissionsService
     {
-        Task<PermissionStatus> CheckAndRequestLocationPermission();
+        Task<PermissionStatus> CheckAndRequestBluetoothScanPermission();
     }
 }

@@ -151,7 +151,7 @@ namespace Luxmeter.ViewModels
                 return;
             }
 
-            await DependencyService.Get<IPermissionsService>().CheckAndRequestLocationPermission();
+            await DependencyService.Get<IPermissionsService>().CheckAndRequestBluetoothScanPermission();
 
             if (!_bluetoothService.IsBluetoothLowEnergyAvailable)
             {
