@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Luxmeter.Models;
 using Luxmeter.Services;
 using Luxmeter.Translations;
+using Luxmeter.Views;
 using Plugin.BLE.Abstractions.Contracts;
 using Plugin.BLE.Abstractions.EventArgs;
 using Prism.Commands;
@@ -117,12 +118,12 @@ namespace Luxmeter.ViewModels
             // page.
             NavigationParameters navigationParams = new NavigationParameters
             {
-                {"TitleKey", message},
-                {"CanCloseByBackgroundKey", false},
-                {"ButtonTitleKey", buttonTitle ?? Translation.Ok},
-                {"ButtonActionKey", (Action)OnBack}
+                {SimpleTextPopupViewModel.TitleKey, message},
+                {SimpleTextPopupViewModel.CanCloseByBackgroundKey, false},
+                {SimpleTextPopupViewModel.ButtonTitleKey, buttonTitle ?? Translation.Ok},
+                {SimpleTextPopupViewModel.ButtonActionKey, (Action)OnBack}
             };
-            await NavigationService.NavigateAsync("SimpleTextPopup", navigationParams);
+            await NavigationService.NavigateAsync(nameof(SimpleTextPopup), navigationParams);
         }
 
         private async void HandleError(Exception ex)

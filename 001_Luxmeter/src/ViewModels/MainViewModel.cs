@@ -2,6 +2,7 @@ using Luxmeter.Helper;
 using Luxmeter.Models;
 using Luxmeter.Services;
 using Luxmeter.Translations;
+using Luxmeter.Views;
 using Plugin.BLE.Abstractions.Contracts;
 using Plugin.BLE.Abstractions.EventArgs;
 using Prism.Commands;
@@ -165,12 +166,12 @@ namespace Luxmeter.ViewModels
                 return;
             }
 
-            await NavigationService.NavigateAsync("ConnectToDevicePage");
+            await NavigationService.NavigateAsync(nameof(ConnectToDevicePage));
         }
         
         private async void OnOpenSettings()
         {
-            await NavigationService.NavigateAsync("SettingsPage");
+            await NavigationService.NavigateAsync(nameof(SettingsPage));
         }
 
         /// <summary>
@@ -197,8 +198,8 @@ namespace Luxmeter.ViewModels
 
         private async void ShowInfoPopup(string message, string buttonTitle = null)
         {
-            var popupPageParams = new NavigationParameters {{"TitleKey", message}, {"ButtonTitleKey", buttonTitle ?? Translation.Ok}};
-            await NavigationService.NavigateAsync("SimpleTextPopup", popupPageParams);
+            var popupPageParams = new NavigationParameters {{SimpleTextPopupViewModel.TitleKey, message}, {SimpleTextPopupViewModel.ButtonTitleKey, buttonTitle ?? Translation.Ok}};
+            await NavigationService.NavigateAsync(nameof(SimpleTextPopup), popupPageParams);
         }
 
         private async void OnReport()
@@ -209,10 +210,10 @@ namespace Luxmeter.ViewModels
 
             var reportPageParams = new NavigationParameters
             {
-                {"IlluminanceKey", PhotometryModel.PhotometryModels[0]},
-                {"PlanckianLocusKey", PhotometryModel.PhotometryModels[1]},
-                {"SensorDataKey", PhotometryModel.PhotometryModels[2]},
-                {"RiskAssessmentKey", FlickeringModel.FlickeringModels[0]}
+                {ReportViewModel.IlluminanceKey, PhotometryModel.PhotometryModels[0]},
+                {ReportViewModel.PlanckianLocusKey, PhotometryModel.PhotometryModels[1]},
+                {ReportViewModel.SensorDataKey, PhotometryModel.PhotometryModels[2]},
+                {ReportViewModel.RiskAssessmentKey, FlickeringModel.FlickeringModels[0]}
             };
 
             // If user data is not provided, show information popup about this.
@@ -235,7 +236,7 @@ namespace Luxmeter.ViewModels
                 // Enable additional logic for controlling data views depending on which one is chosen by USER.
                 // The goal is to stop collecting flickering data after making photometry data snapshot.
                 FlickeringModel.IsReadingData = true;
-                reportPageParams.Add("AdditionalActionKey", new Action(StopCollectingFlickeringData));
+                reportPageParams.Add(ReportViewModel.AdditionalActionKey, new Action(StopCollectingFlickeringData));
             }
             else
             {
@@ -245,7 +246,7 @@ namespace Luxmeter.ViewModels
             // Photometry reading is always stopped before navigating, so its values stay frozen
             // for the report.
             PhotometryModel.IsReadingData = false;
-            await NavigationService.NavigateAsync("ReportPage", reportPageParams);
+            await NavigationService.NavigateAsync(nameof(ReportPage), reportPageParams);
         }
 
         private void StopCollectingFlickeringData()
@@ -705,14 +706,14 @@ namespace Luxmeter.ViewModels
         {
             var popupPageParams = new NavigationParameters
             {
-                {"TitleKey", Translation.ChooseFilterMode},
-                {"MessageKey", Translation.ChooseFilterModeMessage},
-                {"ButtonTitleKey", Translation.Standard},
-                {"SecondButtonTitleKey", Translation.Enhanced},
-                {"ButtonActionKey", new Action(() => SetFilterVersion(false))},
-                {"SecondButtonActionKey", new Action(() => SetFilterVersion(true))}
+                {SimpleTextPopupViewModel.TitleKey, Translation.ChooseFilterMode},
+                {SimpleTextPopupViewModel.MessageKey, Translation.ChooseFilterModeMessage},
+                {SimpleTextPopupViewModel.ButtonTitleKey, Translation.Standard},
+                {SimpleTextPopupViewModel.SecondButtonTitleKey, Translation.Enhanced},
+                {SimpleTextPopupViewModel.ButtonActionKey, new Action(() => SetFilterVersion(false))},
+                {SimpleTextPopupViewModel.SecondButtonActionKey, new Action(() => SetFilterVersion(true))}
             };
-            await NavigationService.NavigateAsync("SimpleTextPopup", popupPageParams);
+            await NavigationService.NavigateAsync(nameof(SimpleTextPopup), popupPageParams);
         }
 
         private void SetFilterVersion(bool useNewFilter)
