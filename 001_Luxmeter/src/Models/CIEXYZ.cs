@@ -29,19 +29,19 @@ namespace Luxmeter.Models
         public CIEXYZ(ColorModel colorModel)
         {
             // Calculation only valid for slope extension equal to 1.69
-            double NormX = -0.14282;
-            double NormY = 1.54924;
-            double NormZ = -0.95641;
-            double pWhite = -0.32466;
-            double pNeutr = 1.57837;
-            double pBlack = -0.73191;
-            double LambertianAdj = -0.68202;
-            double LambertianSlope = 0.77073;
-            double LambertianConstant = 0.56332;
+            double RedToX = -0.14282;
+            double GreenToX = 1.54924;
+            double BlueToX = -0.95641;
+            double RedToY = -0.32466;
+            double GreenToY = 1.57837;
+            double BlueToY = -0.73191;
+            double RedToZ = -0.68202;
+            double GreenToZ = 0.77073;
+            double BlueToZ = 0.56332;
 
-            double cal_X_values = NormX * colorModel.Red + NormY * colorModel.Green + NormZ * colorModel.Blue;
-            double cal_Y_values = pWhite * colorModel.Red + pNeutr * colorModel.Green + pBlack * colorModel.Blue;
-            double cal_Z_values = LambertianAdj * colorModel.Red + LambertianSlope * colorModel.Green + LambertianConstant * colorModel.Blue;
+            double cal_X_values = RedToX * colorModel.Red + GreenToX * colorModel.Green + BlueToX * colorModel.Blue;
+            double cal_Y_values = RedToY * colorModel.Red + GreenToY * colorModel.Green + BlueToY * colorModel.Blue;
+            double cal_Z_values = RedToZ * colorModel.Red + GreenToZ * colorModel.Green + BlueToZ * colorModel.Blue;
 
             // X, Y and Z are divided by their sum so they add to 1; a zero sum yields NaN or
             // infinity.

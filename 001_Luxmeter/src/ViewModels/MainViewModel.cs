@@ -444,15 +444,15 @@ namespace Luxmeter.ViewModels
                     DeviceModel = new DeviceStatus();
                     DeviceModel.SerialNumber = reader.ReadUInt16();
 
-                    var potentials = reader.ReadUInt16();
+                    var status = reader.ReadUInt16();
                     // The low 9 bits hold the battery level (0–511). Bit 9 set means low battery,
                     // and bits 10 and 11 set mean the light/colour module and the photodiode are
                     // healthy. For example, 0x0E64 gives level 0x064 = 100, no low battery and
                     // both modules working.
-                    DeviceModel.BatteryLevel = (ushort) (potentials & 0x000001FF);
-                    DeviceModel.LowBattery = ((potentials >> 9) & 0x0001) == 1;
-                    DeviceModel.LightColorModuleError = !(((potentials >> 10) & 0x0001) == 1);
-                    DeviceModel.PhotodiodeError = !(((potentials >> 11) & 0x0001) == 1);
+                    DeviceModel.BatteryLevel = (ushort) (status & 0x000001FF);
+                    DeviceModel.LowBattery = ((status >> 9) & 0x0001) == 1;
+                    DeviceModel.LightColorModuleError = !(((status >> 10) & 0x0001) == 1);
+                    DeviceModel.PhotodiodeError = !(((status >> 11) & 0x0001) == 1);
 
                     // These checks come before the colour values are read, so a faulty device
                     // never updates the photometry values. Each exception is caught at the end of
@@ -476,12 +476,12 @@ namespace Luxmeter.ViewModels
                     // status, six 4-byte floats, six 2-byte raw values and a 2-byte temperature,
                     // giving 4 + 4 + 24 + 12 + 2 = 46 bytes, the length required above.
                     var dispersedColor = new ColorModel(
-                        reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle(),  // Red, Green, Blue.
-                        reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle()); // White, IR, Lux.
+                        reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle(),  // Violet, Blue, Green.
+                        reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle()); // Yellow, Orange, Red.
 
                     var dispersedColorRaw = new ColorModel(
-                        reader.ReadUInt16(), reader.ReadUInt16(), reader.ReadUInt16(),  // Red, Green, Blue.
-                        reader.ReadUInt16(), reader.ReadUInt16(), reader.ReadUInt16()); // White, IR, Lux.
+                        reader.ReadUInt16(), reader.ReadUInt16(), reader.ReadUInt16(),  // Violet, Blue, Green.
+                        reader.ReadUInt16(), reader.ReadUInt16(), reader.ReadUInt16()); // Yellow, Orange, Red.
 
                     reader.ReadInt16(); // Temperature (possible implementation).
 
