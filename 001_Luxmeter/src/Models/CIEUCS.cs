@@ -66,19 +66,8 @@ namespace Luxmeter.Models
         /// <returns>correlated color temperature in Kelvins</returns>
         public static double CalculateCCT(double x, double y)
         {
-            // Mc Camy's equation:
-            double n = (x - 0.332) / (y - 0.1858);
-
-            //  Hernandez-Andres´ approximations exp the coefficients
-            n = (x - 0.332) / (0.1858 - y);
-            n = (x - 0.3366) / (0.1735 - y);
-            n = (x - 0.3366) / (y - 0.1735);
-            Math.Exp(-n / 0.92159);
-            Math.Exp(-n / 0.20039);
-            Math.Exp(-n / 0.07125);
-
             // Original Mc Camy's equation:
-            n = (x - 0.332) / (y - 0.1858);
+            double n = (x - 0.332) / (y - 0.1858);
 
             // Cubic in n; for x = 0.3127, y = 0.329, n is about -0.1345 and the result is about
             // 6500 K. y equal to 0.1858 divides by zero.

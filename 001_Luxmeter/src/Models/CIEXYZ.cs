@@ -57,12 +57,9 @@ namespace Luxmeter.Models
         /// </summary>
         public CIEXYZ(CIERGB rgb)
         {
-            var X = 0.4124564d * rgb.R + 0.3575761 * rgb.G + 0.1804375 * rgb.B;
-            var Y = 0.2126729d * rgb.R + 0.7151522 * rgb.G + 0.0721750 * rgb.B;
-            var Z = 0.0193339d * rgb.R + 0.119192 * rgb.G + 0.9503041 * rgb.B;
-            this.X = X;
-            this.Y = Y;
-            this.Z = Z;
+            X = 0.4124564d * rgb.R + 0.3575761 * rgb.G + 0.1804375 * rgb.B;
+            Y = 0.2126729d * rgb.R + 0.7151522 * rgb.G + 0.0721750 * rgb.B;
+            Z = 0.0193339d * rgb.R + 0.119192 * rgb.G + 0.9503041 * rgb.B;
 
             // xy is filled last because it reads the X, Y and Z just assigned.
             xy = GetXyChromaticity();
