@@ -5,7 +5,7 @@ namespace Luxmeter
     public interface IPdfSave
     {
         /// <summary>
-        /// The platform side decides where the file named fileName is written.
+        /// Writes the document to the path fileName, replacing any file there.
         /// </summary>
         void Save(PdfDocument doc, string fileName);
     }

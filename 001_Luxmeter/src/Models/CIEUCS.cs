@@ -24,7 +24,7 @@ namespace Luxmeter.Models
         public static double CalculateU(double x, double y)
         {
             // Both u and v share the denominator -2x + 12y + 3; for x = 0.3127, y = 0.329 it is
-            // 6.3225, giving u about 0.198 and v about 0.312.
+            // 6.3226, giving u about 0.198 and v about 0.312.
             return 4.0 * x / (-2.0 * x + 12.0 * y + 3.0);
         }
 
@@ -69,7 +69,7 @@ namespace Luxmeter.Models
             // Original Mc Camy's equation:
             double n = (x - 0.332) / (y - 0.1858);
 
-            // Cubic in n; for x = 0.3127, y = 0.329, n is about -0.1345 and the result is about
+            // Cubic in n; for x = 0.3127, y = 0.329, n is about -0.1348 and the result is about
             // 6500 K. y equal to 0.1858 divides by zero.
             return -437.0 * Math.Pow(n, 3.0) + 3601.0 * Math.Pow(n, 2.0) - 6861.0 * n + 5517.0;
         }

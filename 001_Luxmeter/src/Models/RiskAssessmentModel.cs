@@ -22,14 +22,14 @@ namespace Luxmeter.Models
         {
             get => _modulationDepth;
             // Percent, not a 0..1 fraction.
-            set => SetProperty(ref _modulationDepth, value); // Percent
+            set => SetProperty(ref _modulationDepth, value);
         }
         
         public double? Frequency
         {
             get => _frequency;
             // Hertz.
-            set => SetProperty(ref _frequency, value); // Hertz
+            set => SetProperty(ref _frequency, value);
         }
 
         public RiskLevel RiskLevel

@@ -23,7 +23,7 @@ namespace Luxmeter.Models
 		public xyChromaticity() { }
 
 		/// <summary>
-		/// Example: X=0.95, Y=1.00, Z=1.09 gives x≈0.3127, y≈0.3290, z≈0.3583.
+		/// Example: X=0.95, Y=1.00, Z=1.09 gives x≈0.3125, y≈0.3289, z≈0.3586.
 		/// </summary>
 		public xyChromaticity(CIEXYZ cieXYZ)
 		{
