@@ -115,7 +115,7 @@ namespace Luxmeter.Models
             }
 
             // Assigning a new list raises the change that recomputes minimum, maximum and average.
-            _rawDataModel.ChartData = new List<IlluminanceChartData>(chartData);
+            _rawDataModel.ChartData = chartData;
         }
 
         #endregion
