@@ -7,8 +7,8 @@ namespace Luxmeter.Controls
 		#region Bindable properties
 
 		/// <summary>
-		/// OnGlyphChanging is registered as the coerce argument, so it runs before every Glyph
-		/// assignment.
+		/// OnGlyphChanging is registered as the propertyChanging argument, so it runs before each
+		/// new Glyph value is stored.
 		/// </summary>
 		public static readonly BindableProperty GlyphProperty = BindableProperty.Create(nameof(Glyph), typeof(string), typeof(AnimatedFontImageButton), default, BindingMode.OneWay, null, null, OnGlyphChanging);
 

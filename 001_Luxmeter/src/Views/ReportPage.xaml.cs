@@ -56,8 +56,8 @@ namespace Luxmeter.Views
 
         private void SetupPinPosition(double? x, double? y)
         {
-            // The pin is hidden only when both values are missing or both are not positive. A
-            // single zero still shows the pin.
+            // The pin is hidden when either value is missing or both are not positive. A single
+            // zero still shows the pin.
             if (!x.HasValue || !y.HasValue || (!(x > 0) && !(y > 0)))
             {
                 pin.IsVisible = false;

@@ -10,8 +10,8 @@ namespace Luxmeter.Views
     public partial class SettingsPage : ContentPage
     {
         /// <summary>
-        /// Builds the page in code, with rows given by index into a 15-row grid; rows 8 and 11 stay
-        /// empty as spacers, and row 11 is the star row that takes the remaining height.
+        /// Builds the page in code, with rows given by index into a 15-row grid; rows 1, 8 and 11
+        /// stay empty as spacers, and row 11 is the star row that takes the remaining height.
         /// </summary>
         private void InitializeComponent()
         {
