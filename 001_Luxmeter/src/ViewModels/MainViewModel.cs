@@ -547,12 +547,12 @@ namespace Luxmeter.ViewModels
                         // the smoothed signal, which the moving average lowers. Smoothing
                         // therefore reduces how many peaks pass.
                         var peakThreshold = PhotodiodeData.Max() * 0.45;
-                        var smoothTime = 25;
+                        var smoothingWindow = 25;
                         
                         // An exponential filter (alpha 0.1) runs first, then a ±25-sample moving
                         // average. The moving average leaves the first and last 25 entries at
                         // zero, so peaks can only be found in between.
-                        var smoothedData = LowPassFilter(ExponentialLowPassFilter(photoValues, 0.1), smoothTime);
+                        var smoothedData = LowPassFilter(ExponentialLowPassFilter(photoValues, 0.1), smoothingWindow);
                         
                         var peaks = FindPeaks(smoothedData, peakThreshold);
                         
@@ -592,9 +592,9 @@ namespace Luxmeter.ViewModels
                           CalculateAreaAboveMean(PhotodiodeData, peaks[randomSegment], peaks[randomSegment + 1],
                            PhotodiodeData.Average(), n);
                          
-                         var segments = PhotodiodeData.GetRange(peaks[randomSegment], peaks[randomSegment + 1] - peaks[randomSegment]);
-                         var localMin = segments.Min();
-                         var localMax = segments.Max();
+                         var segment = PhotodiodeData.GetRange(peaks[randomSegment], peaks[randomSegment + 1] - peaks[randomSegment]);
+                         var localMin = segment.Min();
+                         var localMax = segment.Max();
 
                          // (max − min) / (max + min) is the per-segment modulation. For example,
                          // min 100 and max 300 give 200 / 400 = 0.5, which is reported as 50%.
@@ -604,23 +604,23 @@ namespace Luxmeter.ViewModels
                         double avgArea = sumArea / numSegments;
                         // This gives the area above the mean divided by the total area, averaged
                         // over the sampled segments, which is the flicker index ratio.
-                        double avgAreaAboveMean = sumAreaAboveMean / numSegments / avgArea;
+                        double flickerIndex = sumAreaAboveMean / numSegments / avgArea;
 
-                        double flickerPerception = sumOfRatios / numSegments;
+                        double modulationDepth = sumOfRatios / numSegments;
                         
-                        FlickeringModel.SetModulationDepth(flickerPerception * 100.0);
-                        FlickeringModel.SetFlickerIndex(avgAreaAboveMean);
+                        FlickeringModel.SetModulationDepth(modulationDepth * 100.0);
+                        FlickeringModel.SetFlickerIndex(flickerIndex);
                         
                         // This second modulation-depth update runs only when there are at least 20
                         // peaks (5% of the peak count rounded down to at least 1). It takes that
                         // many whole periods, between peaks, from the middle of the samples.
-                        var percentageOfData = (int)(peaks.Count * 0.05);
+                        var periodCount = (int)(peaks.Count * 0.05);
 
-                        if (percentageOfData > 0)
+                        if (periodCount > 0)
                         {
-                            var startingIndex = (peaks.Count - percentageOfData) / 2;
+                            var startingIndex = (peaks.Count - periodCount) / 2;
                             var selectedRange = PhotodiodeData.GetRange(peaks[startingIndex],
-                                peaks[startingIndex + percentageOfData] - peaks[startingIndex]);
+                                peaks[startingIndex + periodCount] - peaks[startingIndex]);
 
                             var localMin = selectedRange.Min();
                             var localMax = selectedRange.Max();

@@ -81,23 +81,23 @@ namespace Luxmeter.Views
             var pinWidth = pin.WidthRequest;
             var pinHeight = pin.HeightRequest;
 
-            var xLocusMax = planckianLocusChart.Width;
-            var yLocusMax = planckianLocusChart.Height;
+            var chartWidth = planckianLocusChart.Width;
+            var chartHeight = planckianLocusChart.Height;
 
-            var chartXStartOffset = xLocusMax * ChartXStartOffsetRatio;
-            var chartYStartOffset = yLocusMax * ChartYStartOffsetRatio;
+            var chartXStartOffset = chartWidth * ChartXStartOffsetRatio;
+            var chartYStartOffset = chartHeight * ChartYStartOffsetRatio;
 
 
-            var chartXEndOffset = xLocusMax * ChartXEndOffsetRatio;
-            var chartYEndOffset = yLocusMax * ChartYEndOffsetRatio;
+            var chartXEndOffset = chartWidth * ChartXEndOffsetRatio;
+            var chartYEndOffset = chartHeight * ChartYEndOffsetRatio;
 
             // Maps x from 0..0.8 onto the plot area between the margins, then shifts left by half
             // the pin so its centre lands on the point. E.g. width 400: start 34, end 12, plot
             // 354; x=0.4 gives 177-8+34=203.
-            pin.TranslationX = (xLocusMax - chartXStartOffset - chartXEndOffset) * (x.Value / 0.8) - (pinWidth / 2) + chartXStartOffset;
+            pin.TranslationX = (chartWidth - chartXStartOffset - chartXEndOffset) * (x.Value / 0.8) - (pinWidth / 2) + chartXStartOffset;
             // The pin starts at the bottom edge, so negative translation moves it up; y spans
             // 0..0.9 across the plot height, with half the pin height added back to centre it.
-            pin.TranslationY = -((yLocusMax - chartYStartOffset - chartYEndOffset) * (y.Value / 0.9)) + (pinHeight / 2) - chartYStartOffset;
+            pin.TranslationY = -((chartHeight - chartYStartOffset - chartYEndOffset) * (y.Value / 0.9)) + (pinHeight / 2) - chartYStartOffset;
         }
     }
 }
