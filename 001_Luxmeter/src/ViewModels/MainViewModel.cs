@@ -379,7 +379,7 @@ namespace Luxmeter.ViewModels
                 return y4;
             }
             
-            double CalculateArea(List<double> data, int start, int end, double samplingRate)
+            double CalculateArea(List<double> data, int start, int end, double timeBetweenPoints)
             {
              double area = 0;
 
@@ -389,7 +389,6 @@ namespace Luxmeter.ViewModels
              {
               double y1 = data[i];
               double y2 = data[i + 1];
-              double timeBetweenPoints = samplingRate;
 
               var trapezoidArea = (y1 + y2) * timeBetweenPoints / 2;
               area += trapezoidArea;
@@ -398,7 +397,7 @@ namespace Luxmeter.ViewModels
              return area;
             }
             
-            double CalculateAreaAboveMean(List<double> data, int start, int end, double mean, double samplingRate)
+            double CalculateAreaAboveMean(List<double> data, int start, int end, double mean, double timeBetweenPoints)
             {
              double area = 0;
 
@@ -406,7 +405,6 @@ namespace Luxmeter.ViewModels
              {
               double y1 = data[i];
               double y2 = data[i + 1];
-              double timeBetweenPoints = samplingRate;
 
               // Only the left point is tested, so a step that crosses below the mean can add a
               // negative area.

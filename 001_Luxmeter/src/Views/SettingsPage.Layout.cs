@@ -120,8 +120,7 @@ namespace Luxmeter.Views
             grid.Children.Add(CreateLinkButton(13, Translation.SensorData, "SensorDataCommand"));
             grid.Children.Add(CreateLinkButton(14, Translation.PrivacyPolicy, "PrivacyPolicyCommand"));
 
-            var scrollView = new ScrollView { Content = grid };
-            Content = scrollView;
+            Content = new ScrollView { Content = grid };
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace Luxmeter.Views
         {
             if (_vm != null && _vm.CanCloseByBackground)
             {
-                _vm?.ClosePopup(this);
+                _vm.ClosePopup(this);
             }
         }
     }
