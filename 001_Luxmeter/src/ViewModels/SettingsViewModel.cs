@@ -8,7 +8,6 @@ using Prism.Navigation;
 using Translation = Luxmeter.Translations.Translation;
 using Xamarin.Essentials;
 using Microsoft.AppCenter.Analytics;
-using Xamarin.Forms;
 
 namespace Luxmeter.ViewModels
 {
