@@ -34,7 +34,7 @@ namespace Luxmeter.Models
         }
 
         /// <summary>
-        /// Uses C and d from CalculateC and Calculated; a zero C or d makes the result infinite or
+        /// Uses C and d from CalculateC and CalculateD; a zero C or d makes the result infinite or
         /// NaN.
         /// </summary>
         public static double CalculateUi(double Cr, double Ci, double C, double dr, double di, double d)
@@ -53,7 +53,7 @@ namespace Luxmeter.Models
             return (4.0 - u - 10.0 * v) / v;
         }
 
-        public static double Calculated(double u, double v)
+        public static double CalculateD(double u, double v)
         {
             return (1.708 * v + 0.404 - 1.481 * u) / v;
         }
